@@ -20,7 +20,7 @@ public class MainMenu : MonoBehaviour
 
     private MySceneManager sceneManager;
     private ServerManager serverManager;
-    private DatabaseManager databaseManager;
+    private ServerManager databaseManager;
 
     public GameObject FirstPlayScreen;
     public GameObject RewardScreen;
@@ -50,7 +50,7 @@ public class MainMenu : MonoBehaviour
         //Get needed references
         sceneManager = GetComponent<MySceneManager>();
         serverManager = GetComponent<ServerManager>();
-        databaseManager = GetComponent<DatabaseManager>();
+        databaseManager = GetComponent<ServerManager>();
 
 
         if (OnlineDataRecovered)

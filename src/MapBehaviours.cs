@@ -110,7 +110,7 @@ public class MapBehaviours : MonoBehaviour
         // The friend reward needs more than 10 unlocked levels and a set friend nick.
         if (StaticData.OptionsData.numUnlockedLevels > 10 && StaticData.OptionsData.nickOfMyFriend != string.Empty)
         {
-            interfaceMapValues.GetComponent<DatabaseManager>().GiveRewardToFriend();
+            interfaceMapValues.GetComponent<ServerManager>().GiveRewardToFriend();
         }
 
         // The rating prompt appears once more than 11 levels are unlocked, until rateUsShown is
@@ -152,7 +152,7 @@ public class MapBehaviours : MonoBehaviour
             // Control comes back within 14 units of the target, but only once the player is above
             // water; the depth target is pinned to the current Z so later frames stop changing
             // depth.
-            if (Mathf.Abs(myCamera.transform.position.x - camDestiny.x) < 14f && pinguMap.GetDivingState() == PinguMapa.DivingState.AboveWater)
+            if (Mathf.Abs(myCamera.transform.position.x - camDestiny.x) < 14f && pinguMap.GetDivingState() == PinguMapa.DivingState.Nothing)
             {
                 camDestiny = new Vector3(camDestiny.x, camDestiny.y, myCamera.transform.position.z);
                 SpecialLevelsButton.interactable = true;

@@ -10,8 +10,8 @@ public class ServerManager : MonoBehaviour
     //Internas
     string textFromWWW;
     ServerData serverData = new ServerData();
-    string url = "http://game-server.example/MiTextoOnline.txt";
-    string urlPHP = "http://game-server.example/WriteScript.php";
+    public string url = "http://game-server.example/MiTextoOnline.txt";
+    public string urlPHP = "http://game-server.example/WriteScript.php";
 
     //WWW
 

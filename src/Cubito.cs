@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Ball : MonoBehaviour {
+public class Cubito : MonoBehaviour {
     public float velocidad;
 
     private bool isFalling;
@@ -9,19 +9,25 @@ public class Ball : MonoBehaviour {
     private Transform myTransform;
     private Rigidbody myRigidbody;
     private float yCaida=-3.5f;
+    private GameManagement gameManagement;
 
 
     // Use this for initialization
     private void Awake () {
         myTransform = GetComponent<Transform>();
         myRigidbody = GetComponent<Rigidbody>();
+        yCaida = GameObject.FindGameObjectWithTag("Water").GetComponent<Transform>().position.y;
+        yCaida--;
+        gameManagement = GameObject.FindGameObjectWithTag("Scripts").GetComponent<GameManagement>();
 	}
 	
 	/// <summary>
-	/// A rolling ball is pushed sideways by the tilt; a falling ball gets only the vertical pull;
-	/// in water, a fifth of that pull slows its sinking.
+	/// A sliding cube is pushed sideways by the tilt; a falling cube gets only the vertical pull
+	/// until it sinks below the water line; in water, a fifth of that pull slows its sinking.
 	/// </summary>
 	private void FixedUpdate () {
+        if (isFalling && !isInWater && myTransform.position.y < yCaida)
+            inWater();
         if (!isInWater)
         {
             if (!isFalling )
@@ -37,6 +43,7 @@ public class Ball : MonoBehaviour {
     {
         myRigidbody.velocity = new Vector3(0, 0, 0);
         isInWater = true;
+        gameManagement.OneLessElement();
     }
 
     public bool getIsFalling()
@@ -45,9 +52,9 @@ public class Ball : MonoBehaviour {
     }
 
     /// <summary>
-    /// Lifting every constraint lets the ball tumble freely once it leaves the platform.
+    /// Lifting every constraint lets the cube tumble freely once it leaves the platform.
     /// </summary>
-    public void setFalling()
+    public void SetFalling()
     {
         isFalling = true;
         myRigidbody.constraints = RigidbodyConstraints.None;
