@@ -261,10 +261,12 @@ public static class Scenes
     static void LevelPanel(GameObject canvas, InterfaceMapLevels levels, string verb, UnityAction play, UnityAction blueOnNormal)
     {
         GameObject panel = levels.PanelSelectNivel = Obj("PanelNivel", canvas, active: false);
-        levels.NivelText = Label(panel, "NivelText", "");
-        levels.Star1 = Star(panel, 1);
-        levels.Star2 = Star(panel, 2);
-        levels.Star3 = Star(panel, 3);
+        // The level's name and stars stay active: the stars look up their goal texts among active children.
+        GameObject info = Obj("LevelInfo", canvas);
+        levels.NivelText = Label(info, "NivelText", "");
+        levels.Star1 = Star(info, 1);
+        levels.Star2 = Star(info, 2);
+        levels.Star3 = Star(info, 3);
         levels.StarSprite = Art("Estrella");
         levels.EmptyStarSprite = Art("EstrellaVacia");
         levels.WithRedHeartsButtons = ButtonTo(Obj("WithRedHearts", panel), verb + "Red", play).transform.parent.gameObject;
@@ -379,18 +381,20 @@ public static class Scenes
         waterCollider.size = new Vector3(100, 2, 100);
         water.AddComponent<WaterTrigger>();
 
-        // The player's penguin on one side, the others on the other: tilting can win or lose.
-        Pingu player = Penguin("PinguProta", new Vector3(-3.5f, 0.5f, 0), 50);
+        // The player's penguin is the slowest; the penguin behind the bomb penguin catches it up
+        // beside the big cube when the platform tilts forward.
+        Pingu player = Penguin("PinguProta", new Vector3(-3.5f, 0.5f, 0), 10);
         player.isPlayer = true;
         Model(player.gameObject);
-        Penguin("Pingu", new Vector3(2, 0.5f, -3), 50);
-        Pingu bomb = Penguin("PinguBomba", new Vector3(2, 0.5f, 0), 20);
+        Penguin("Pingu", new Vector3(0, 0.5f, -2), 50);
+        Pingu bomb = Penguin("PinguBomba", new Vector3(0, 0.5f, 2), 20);
         bomb.gameObject.AddComponent<BypassAudioSource>();
         bomb.gameObject.AddComponent<PinguBomba>().myBoom = bomb.myAudioSource;
-        Cube("Cubito", new Vector3(3.5f, 0.5f, 3), OnPlatform);
-        // The big cube stands still until a push frees it.
-        Cube("Cubazo", new Vector3(2.9f, 0.5f, 0.9f), OnPlatform | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ)
-            .AddComponent<CubazoTrigger>();
+        Cube("Cubito", new Vector3(3, 0.5f, -3), OnPlatform);
+        // The big cube, three long, stands still until a push frees it.
+        GameObject big = Cube("Cubazo", new Vector3(0.85f, 0.5f, 3), RigidbodyConstraints.FreezeAll);
+        big.GetComponent<BoxCollider>().size = new Vector3(1, 1, 3);
+        big.AddComponent<CubazoTrigger>();
 
         GameObject ball = Obj("BallGOOD", position: new Vector3(0, 0.5f, -4));
         ball.AddComponent<Rigidbody>().constraints = OnPlatform;

@@ -103,7 +103,7 @@ public class MainMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Each state polls DatabaseManager every frame until the answer stops being StillWorking.
+    /// Each state polls ServerManager every frame until the answer stops being StillWorking.
     /// </summary>
     private void Update()
     {
@@ -137,6 +137,7 @@ public class MainMenu : MonoBehaviour
                     {
                         // On success or on failure the map loads anyway; a failure only adds the
                         // server error popup first.
+                        AnalyticsManager.Instance.RewardedByFriendEvent();
                         LoadMapOfLevels();
                     }
                     else

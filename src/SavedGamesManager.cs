@@ -130,7 +130,7 @@ public class SavedGamesManager : MonoBehaviour
             //primera vez y de victoria.
             if ((loaded._firstDayPlaying != 0 && 
                     StaticData.OptionsData._firstDayPlaying == 0) ||
-                    loaded.firstDayPlaying > StaticData.OptionsData.firstDayPlaying)
+                    (loaded._firstDayPlaying != 0 && loaded.firstDayPlaying < StaticData.OptionsData.firstDayPlaying))
             {
                 if (textDebug)
                 {
