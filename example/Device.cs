@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,8 +15,8 @@ public static class Device
 
     public static void Run(string line)
     {
-        int comment = line.IndexOf('#');
-        string[] words = (comment >= 0 ? line.Substring(0, comment) : line).Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        // A '#' that starts a word starts a comment; inside a name it picks one of several objects.
+        string[] words = Regex.Replace(line, @"(^|\s)#.*", "").Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
         string arg = words.Length > 1 ? words[1] : null, rest = words.Length > 2 ? words[2] : null;
         switch (words[0])
@@ -23,7 +24,7 @@ public static class Device
             case "frames": Frames(int.Parse(arg)); break;
             case "send": Send(arg, rest); break;
             case "click": With<Button>(arg, b => { if (b.interactable) b.onClick.Invoke(); else Console.WriteLine(arg + " is not interactable"); }); break;
-            case "type": With<InputField>(arg, f => { f.text = rest ?? string.Empty; f.onEndEdit.Invoke(f.text); }); break;
+            case "type": With<InputField>(arg, f => Type(f, rest ?? string.Empty)); break;
             case "toggle": With<Toggle>(arg, t => t.isOn = true); break;
             case "tap": Tap(arg); break;
             case "swipe": Swipe(float.Parse(arg, CultureInfo.InvariantCulture)); break;
@@ -96,6 +97,17 @@ public static class Device
         if (type == typeof(bool)) return bool.Parse(arg);
         if (type == typeof(string)) return arg;
         return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+    }
+
+    static void Type(InputField field, string text)
+    {
+        if (field.readOnly)
+        {
+            Console.WriteLine(field.name + " is read-only");
+            return;
+        }
+        field.text = text;
+        field.onEndEdit.Invoke(text);
     }
 
     static void Touch(TouchPhase phase, Vector2 position, Vector2 delta)

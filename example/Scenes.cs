@@ -217,7 +217,7 @@ public static class Scenes
         path.AddComponent<PathTrigger>();
         BoxCollider pathCollider = path.AddComponent<BoxCollider>();
         pathCollider.isTrigger = true;
-        pathCollider.size = new Vector3(ColumnSeparation, 1, 1);
+        pathCollider.size = new Vector3(2, 2, 1);
         for (int n = 1; n <= 100; n++) MapLevel(null, "Nivel" + n, n, false, path);
         map.SpecialZone = Obj("SpecialZone", position: new Vector3(40, 0, 0)).transform;
         for (int n = 1; n <= 10; n++) MapLevel(map.SpecialZone.gameObject, "Especial" + n, n, true, path);

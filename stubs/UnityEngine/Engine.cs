@@ -201,6 +201,7 @@ namespace UnityEngine
         {
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(source, map);
+            copy.name += "(Clone)";
             foreach (Component c in map.Values.OfType<Component>().Where(c => !(c is Transform)))
                 for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
