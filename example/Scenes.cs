@@ -225,12 +225,13 @@ public static class Scenes
         TutorialsPopUp();
     }
 
-    // Five levels a row, rows twelve apart, in a snake: odd rows run right to left.
+    // Five levels a row, rows twelve apart, in a snake: odd rows run right to left. Every other
+    // column stands a little higher up the map.
     static void MapLevel(GameObject parent, string name, int n, bool special, GameObject path)
     {
         int row = (n - 1) / LevelsInARow, column = (n - 1) % LevelsInARow;
         if (row % 2 == 1) column = LevelsInARow - 1 - column;
-        GameObject go = Obj(name, parent, "Nivel", position: new Vector3((column - 2) * ColumnSeparation, 0, -row * RowSeparation));
+        GameObject go = Obj(name, parent, "Nivel", position: new Vector3((column - 2) * ColumnSeparation, 0, column % 2 * 2 - row * RowSeparation));
         go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 2);
         Label(go, "Numero", "");
         Child<MeshRenderer>(go, "Hielo");
@@ -257,10 +258,12 @@ public static class Scenes
         values.NumBlueHeartsText = Label(parent, "BlueHearts", "");
     }
 
-    // The level panel: on the map its buttons play, in a level they restart.
-    static void LevelPanel(GameObject canvas, InterfaceMapLevels levels, string verb, UnityAction play, UnityAction blueOnNormal)
+    // The level panel and the heart buttons: on the map they play from the panel, in a level they
+    // restart from the restart buttons.
+    static void LevelPanel(GameObject canvas, InterfaceMapLevels levels, string verb, UnityAction play, UnityAction blueOnNormal, GameObject buttons = null)
     {
         GameObject panel = levels.PanelSelectNivel = Obj("PanelNivel", canvas, active: false);
+        buttons = buttons ?? panel;
         // The level's name and stars stay active: the stars look up their goal texts among active children.
         GameObject info = Obj("LevelInfo", canvas);
         levels.NivelText = Label(info, "NivelText", "");
@@ -269,13 +272,13 @@ public static class Scenes
         levels.Star3 = Star(info, 3);
         levels.StarSprite = Art("Estrella");
         levels.EmptyStarSprite = Art("EstrellaVacia");
-        levels.WithRedHeartsButtons = ButtonTo(Obj("WithRedHearts", panel), verb + "Red", play).transform.parent.gameObject;
-        levels.WithoutRedHeartsButtons = Obj("WithoutRedHearts", panel);
+        levels.WithRedHeartsButtons = ButtonTo(Obj("WithRedHearts", buttons), verb + "Red", play).transform.parent.gameObject;
+        levels.WithoutRedHeartsButtons = Obj("WithoutRedHearts", buttons);
         levels.PlayWithBlueHeartOnNormalLevel = ButtonTo(levels.WithoutRedHeartsButtons, verb + "BlueOnNormal", blueOnNormal);
         levels.BlockPlayWithBlueHeartOnNormalLevel = Obj("BlockBlueOnNormal", levels.WithoutRedHeartsButtons);
-        levels.WithBlueHeartsButtons = ButtonTo(Obj("WithBlueHearts", panel), verb + "Blue", play).transform.parent.gameObject;
-        levels.WithoutBlueHeartsButtons = Obj("WithoutBlueHearts", panel);
-        levels.WithGoldenHeartsButtons = ButtonTo(Obj("WithGoldenHeart", panel), verb + "Golden", play).transform.parent.gameObject;
+        levels.WithBlueHeartsButtons = ButtonTo(Obj("WithBlueHearts", buttons), verb + "Blue", play).transform.parent.gameObject;
+        levels.WithoutBlueHeartsButtons = Obj("WithoutBlueHearts", buttons);
+        levels.WithGoldenHeartsButtons = ButtonTo(Obj("WithGoldenHeart", buttons), verb + "Golden", play).transform.parent.gameObject;
     }
 
     static Image Star(GameObject panel, int n)
@@ -346,7 +349,9 @@ public static class Scenes
         InterfaceMapLevels levels = canvas.AddComponent<InterfaceMapLevels>();
         levels.inLevelUse = true;
         HeartsBar(Obj("TopPanel", canvas), canvas.AddComponent<InterfaceMapValues>());
-        LevelPanel(canvas, levels, "Restart", () => ui.RestartButton(), ui.RestartButtonBlueHeartInNormalLevel);
+        // The restart buttons show once the level starts; the level's panel shows when it ends.
+        ui.RestartButtons = Obj("RestartButtons", canvas);
+        LevelPanel(canvas, levels, "Restart", () => ui.RestartButton(), ui.RestartButtonBlueHeartInNormalLevel, ui.RestartButtons);
         ButtonTo(levels.PanelSelectNivel, "BackToMap", ui.BackButton);
         game.VictoryScreen = Obj("Victory", canvas, active: false);
         Localized(game.VictoryScreen, "VictoryText", "Level.Victory");
@@ -360,8 +365,6 @@ public static class Scenes
         ui.MusicButtonText = LabelledButton(ui.menuElements, "MusicButton", ui.MusicButton);
         ui.SoundsButtonText = LabelledButton(ui.menuElements, "SoundsButton", ui.SoundsButton);
         ButtonTo(ui.menuElements, "MenuBack", ui.BackButton);
-        ui.RestartButtons = Obj("RestartButtons", canvas);
-        ButtonTo(ui.RestartButtons, "Restart", () => ui.RestartButton());
         ui.TutorialButtonBig = ButtonTo(canvas, "TutorialButtonBig", ui.ShowTutorialButton).gameObject;
         ui.TutorialButtonSmall = ButtonTo(canvas, "TutorialButtonSmall", ui.ShowTutorialButton).gameObject;
 

@@ -57,7 +57,11 @@ public abstract class GameTest : IDisposable
         try { Directory.Delete(Data, true); } catch (IOException) { }
     }
 
-    protected void Start(SystemLanguage language = SystemLanguage.English) => Program.Start(Data, language);
+    protected void Start(SystemLanguage language = SystemLanguage.English)
+    {
+        Program.Server?.Stop();
+        Program.Start(Data, language);
+    }
 
     /// <summary>A returning player: the saved options as <paramref name="change"/> leaves them, then <paramref name="scene"/>.</summary>
     protected void Returning(int levelsBeaten, string scene, Action<StaticData.OptionsJson> change = null)

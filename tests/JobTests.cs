@@ -259,7 +259,7 @@ public class JobTests : GameTest
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(InterfaceScript.Music.MUTE, Saved().levelsMusic);
 
-        Run("click StartButton", "click Restart", "frames 10");
+        Run("click StartButton", "click RestartRed", "frames 10");
         Assert.Equal("L3", Scene);
         Assert.Equal(3, Saved().numRedHearts);
         Run("click MenuButton", "click MenuBack", "frames 10");
