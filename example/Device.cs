@@ -42,9 +42,18 @@ public static class Device
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+    const float TurnTime = 0.1f;
+    static Vector3 attitude;
+    static float turning;
+
     public static void Frames(int n)
     {
-        for (int i = 0; i < n && !Application.quitRequested; i++) Engine.Frame(FrameTime);
+        for (int i = 0; i < n && !Application.quitRequested; i++)
+        {
+            Engine.Frame(FrameTime);
+            // The gyroscope reports a rotation rate while the phone turns to a new tilt.
+            if ((turning -= FrameTime) <= 0) Input.gyro.rotationRateUnbiased = new Vector3();
+        }
     }
 
     /// <summary>The object of that name (the first active one; "NAME#2" the second).</summary>
@@ -143,9 +152,11 @@ public static class Device
     /// <summary>The phone held at attitude Euler(x, y, 0): the gyroscope's attitude and the gravity it feels.</summary>
     static void Tilt(float x, float y)
     {
-        Quaternion attitude = Quaternion.Euler(x, y, 0);
-        Input.gyro.attitude = attitude;
-        Input.acceleration = Quaternion.Inverse(attitude) * new Vector3(0, 0, -1);
+        Input.gyro.attitude = Quaternion.Euler(x, y, 0);
+        Input.acceleration = Quaternion.Inverse(Input.gyro.attitude) * new Vector3(0, 0, -1);
+        Input.gyro.rotationRateUnbiased = (new Vector3(x, y, 0) - attitude) * (Mathf.Deg2Rad / TurnTime);
+        attitude = new Vector3(x, y, 0);
+        turning = TurnTime;
     }
 
     static void Sensor(string which, bool on)

@@ -366,6 +366,7 @@ public class JobTests : GameTest
         Assert.False(Get<Text>("GoodText").enabled);
         Assert.NotEqual(0, Find("PlataformaGOOD").transform.eulerAngles.x);
         Assert.NotEqual(0, Find("PlataformaBALLS").transform.eulerAngles.x);
+        Assert.NotEqual(0, Find("PlataformaNOTBAD").transform.eulerAngles.x);
         Assert.NotEqual(Quaternion.identity.w, Find("PlataformaOLD").transform.rotation.w);
         Assert.Equal(-100, Physics.gravity.y);
         Assert.Equal(1, Find("PinguBALLS").transform.position.y, 2);
