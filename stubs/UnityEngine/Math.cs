@@ -184,8 +184,6 @@ namespace UnityEngine
     {
         public float[] m; // row-major 4x4
 
-        public static Matrix4x4 identity => TRS(Vector3.zero, Quaternion.identity, Vector3.one);
-
         public static Matrix4x4 TRS(Vector3 t, Quaternion r, Vector3 s)
         {
             Vector3 c0 = r * Vector3.right * s.x, c1 = r * Vector3.up * s.y, c2 = r * Vector3.forward * s.z;
@@ -215,7 +213,6 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
@@ -277,7 +274,7 @@ namespace UnityEngine
     public struct BoneWeight
     {
         public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-        public float weight0, weight1, weight2, weight3;
+        public float weight0;
     }
 
     public struct CombineInstance

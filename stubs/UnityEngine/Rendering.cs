@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
         public int pixelHeight => Screen.height;
         public int pixelWidth => Screen.width;
@@ -76,13 +75,11 @@ namespace UnityEngine
     {
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
         Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
 
-        public Material(Shader shader) { this.shader = shader; name = shader?.name; }
+        public Material(Shader shader) { name = shader?.name; }
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             mainTexture = source.mainTexture;
             colors = new Dictionary<string, Color>(source.colors);
@@ -148,8 +145,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { parameters[name] = true; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
     }
 
     public class ParticleSystem : Component

@@ -14,17 +14,13 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded { get; internal set; }
     }
 
-    public class AsyncOperation
-    {
-        public bool isDone { get; internal set; }
-    }
+    public class AsyncOperation { }
 
     public static class SceneManager
     {
         static Dictionary<string, Action<string>> builders = new Dictionary<string, Action<string>>();
         static List<Scene> loaded = new List<Scene>();
-        static List<(string name, LoadSceneMode mode, bool unload, AsyncOperation op)> pending =
-            new List<(string, LoadSceneMode, bool, AsyncOperation)>();
+        static List<(string name, LoadSceneMode mode, bool unload)> pending = new List<(string, LoadSceneMode, bool)>();
         internal static Scene activeScene;
         internal static Scene sceneBeingBuilt;
         internal static bool building;
@@ -52,10 +48,9 @@ namespace UnityEngine.SceneManagement
         {
             if (!unload && Builder(sceneName) == null)
                 throw new ArgumentException("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
-            var op = new AsyncOperation();
-            pending.Add((sceneName, mode, unload, op));
+            pending.Add((sceneName, mode, unload));
             if (!Engine.inFrame) ProcessPending();
-            return op;
+            return new AsyncOperation();
         }
 
         static Action<string> Builder(string sceneName)
@@ -69,11 +64,10 @@ namespace UnityEngine.SceneManagement
         {
             while (pending.Count > 0)
             {
-                var (sceneName, mode, unload, op) = pending[0];
+                var (sceneName, mode, unload) = pending[0];
                 pending.RemoveAt(0);
                 if (unload) Unload(sceneName);
                 else Load(sceneName, mode);
-                op.isDone = true;
             }
         }
 
