@@ -69,7 +69,18 @@ public static class Device
         GameObject go = name == null ? null : Find(name);
         T component = go == null ? null : go.GetComponent<T>();
         if (component == null) Console.WriteLine("no active " + typeof(T).Name + " named " + name);
-        else action(component);
+        else
+        {
+            // The event system prints an exception in a listener and the game goes on.
+            try
+            {
+                action(component);
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+            }
+        }
     }
 
     // What a button's or an animation event's call does: a public method of the object's components.
@@ -130,6 +141,11 @@ public static class Device
         GameObject go = Find(name);
         if (go == null) { Console.WriteLine("no active object named " + name); return; }
         Vector2 point = Camera.main.WorldToScreenPoint(go.transform.position);
+        if (point.x < 0 || point.x > Screen.width || point.y < 0 || point.y > Screen.height)
+        {
+            Console.WriteLine(name + " is off the screen");
+            return;
+        }
         Touch(TouchPhase.Began, point, new Vector2());
         Touch(TouchPhase.Ended, point, new Vector2());
         Input.touches = new Touch[0];

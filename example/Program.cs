@@ -12,22 +12,24 @@ public static class Program
 
     public static void Main(string[] args)
     {
-        string data = "device-data";
+        string data = "device-data", server = "game-server.txt";
         SystemLanguage language = SystemLanguage.English;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--data") data = args[i + 1];
+            else if (args[i] == "--server") server = args[i + 1];
             else if (args[i] == "--lang") language = Enum.TryParse(args[i + 1], true, out SystemLanguage l) ? l : SystemLanguage.Unknown;
         }
-        Start(data, language);
+        Start(data, language, server);
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
             Device.Run(line);
         Server.Stop();
     }
 
-    /// <summary>An Android phone with a gyroscope, an accelerometer and internet, its storage in <paramref name="data"/>.</summary>
-    public static void Start(string data, SystemLanguage language = SystemLanguage.English)
+    /// <summary>An Android phone with a gyroscope, an accelerometer and internet, its storage in <paramref name="data"/>;
+    /// the game server keeps its text in <paramref name="server"/>.</summary>
+    public static void Start(string data, SystemLanguage language, string server)
     {
         data = Path.GetFullPath(data);
         Directory.CreateDirectory(Path.Combine(data, "cloud"));
@@ -37,7 +39,7 @@ public static class Program
         Application.systemLanguage = language;
         PlayGamesPlatform.SavedGamesFolder = Path.Combine(data, "cloud");
 
-        Server = GameServer.Start();
+        Server = GameServer.Start(server);
         GlobalDateTime.url = Server.BaseUrl + "MiTextoOnline.txt";
 
         // The project's layer collision matrix: cubes don't touch the water trigger.

@@ -50,9 +50,9 @@ public static class Scenes
     static void Localized(GameObject parent, string name, string key) =>
         Child<AutoLocalizingText>(parent, name).GetComponent<Text>().text = key;
 
-    static Button ButtonTo(GameObject parent, string name, UnityAction onClick)
+    static Button ButtonTo(GameObject parent, string name, UnityAction onClick, bool active = true)
     {
-        Button button = Child<Button>(parent, name);
+        Button button = Child<Button>(parent, name, active);
         if (onClick != null) button.onClick.AddListener(onClick);
         return button;
     }
@@ -147,7 +147,8 @@ public static class Scenes
 
     static void Map(string scene)
     {
-        GameObject camera = MainCamera(new Vector3(0, 25, -18), new Vector3(90, 0, 0), "MapMusic");
+        // Three rows on the screen at the start: the first row's top edge to the third row's bottom one.
+        GameObject camera = MainCamera(new Vector3(0, 25, -10), new Vector3(90, 0, 0), "MapMusic");
         camera.GetComponent<Camera>().orthographicSize = 18;
         Rigidbody cameraBody = camera.AddComponent<Rigidbody>();
         cameraBody.useGravity = false;
@@ -342,7 +343,9 @@ public static class Scenes
         GameObject pop = Obj("PopSound", scripts);
         Sound(pop, "Pop", 0.2f);
         ui.popSoundByPass = pop.AddComponent<BypassAudioSource>();
-        ui.TutorialNum = scene == "L1" ? 1 : -1;
+        // Level 1 holds tutorial 1 and levels 4 to 15 the tutorial of their own number; the others none.
+        int levelNum = int.Parse(scene.Substring(1));
+        ui.TutorialNum = scene[0] == 'L' && (levelNum == 1 || levelNum >= 4 && levelNum <= 15) ? levelNum : -1;
         Obj("Light", tag: "Light").AddComponent<Light>();
 
         GameObject canvas = Obj("Canvas", tag: "Canvas");
@@ -365,24 +368,16 @@ public static class Scenes
         ui.MusicButtonText = LabelledButton(ui.menuElements, "MusicButton", ui.MusicButton);
         ui.SoundsButtonText = LabelledButton(ui.menuElements, "SoundsButton", ui.SoundsButton);
         ButtonTo(ui.menuElements, "MenuBack", ui.BackButton);
-        ui.TutorialButtonBig = ButtonTo(canvas, "TutorialButtonBig", ui.ShowTutorialButton).gameObject;
-        ui.TutorialButtonSmall = ButtonTo(canvas, "TutorialButtonSmall", ui.ShowTutorialButton).gameObject;
+        // Hidden unless the level has a tutorial; the big one hides itself once clicked.
+        ui.TutorialButtonBig = ButtonTo(canvas, "TutorialButtonBig", ui.ShowTutorialButton, false).gameObject;
+        ui.TutorialButtonBig.GetComponent<Button>().onClick.AddListener(() => ui.TutorialButtonBig.SetActive(false));
+        ui.TutorialButtonSmall = ButtonTo(canvas, "TutorialButtonSmall", ui.ShowTutorialButton, false).gameObject;
 
         GameObject platform = Obj("Platform", tag: "Platform");
         platform.layer = PlatformLayer;
         platform.transform.localScale = new Vector3(10, 1, 10);
         platform.AddComponent<BoxCollider>();
-        // Inside it a penguin is still over or under the platform.
-        BoxCollider platformCollider = Obj("PlatformCollider", tag: "PlatformCollider").AddComponent<BoxCollider>();
-        platformCollider.isTrigger = true;
-        platformCollider.center = new Vector3(0, -4, 0);
-        platformCollider.size = new Vector3(10, 12, 10);
-        GameObject water = Obj("Water", tag: "Water", position: new Vector3(0, -5, 0));
-        water.layer = WaterLayer;
-        BoxCollider waterCollider = water.AddComponent<BoxCollider>();
-        waterCollider.isTrigger = true;
-        waterCollider.size = new Vector3(100, 2, 100);
-        water.AddComponent<WaterTrigger>();
+        UnderAndAround(platform.transform.position);
 
         // The player's penguin is the slowest; the penguin behind the bomb penguin catches it up
         // beside the big cube when the platform tilts forward.
@@ -405,6 +400,23 @@ public static class Scenes
         ball.AddComponent<BallGOOD>().velocidad = 1;
 
         TutorialsPopUp();
+    }
+
+    // Around the platform, a box inside which a penguin is still over or under it (out of the way of
+    // raycasts); under it, the water.
+    static void UnderAndAround(Vector3 platform)
+    {
+        BoxCollider platformCollider = Obj("PlatformCollider", tag: "PlatformCollider", position: platform).AddComponent<BoxCollider>();
+        platformCollider.gameObject.layer = IgnoreRaycastLayer;
+        platformCollider.isTrigger = true;
+        platformCollider.center = new Vector3(0, -4, 0);
+        platformCollider.size = new Vector3(10, 12, 10);
+        GameObject water = Obj("Water", tag: "Water", position: new Vector3(0, -5, 0));
+        water.layer = WaterLayer;
+        BoxCollider waterCollider = water.AddComponent<BoxCollider>();
+        waterCollider.isTrigger = true;
+        waterCollider.size = new Vector3(100, 2, 100);
+        water.AddComponent<WaterTrigger>();
     }
 
     static Pingu Penguin(string name, Vector3 position, float speed)
@@ -463,15 +475,23 @@ public static class Scenes
 
     static void Prototypes(string scene)
     {
-        MainCamera(new Vector3(0, 30, 0), new Vector3(90, 0, 0), null);
-        Obj("Scripts", tag: "Scripts");
-        Obj("Water", tag: "Water", position: new Vector3(0, -5, 0));
-        GameObject canvas = Obj("Canvas");
+        // All four platforms on the screen.
+        MainCamera(new Vector3(0, 30, 0), new Vector3(90, 0, 0), null).GetComponent<Camera>().orthographicSize = 64;
+        GameManagement game = Obj("Scripts", tag: "Scripts").AddComponent<GameManagement>();
+        GameObject canvas = Obj("Canvas", tag: "Canvas");
+        // The level's end as a level shows it, when the penguin falls.
+        InterfaceMapLevels levels = canvas.AddComponent<InterfaceMapLevels>();
+        levels.inLevelUse = true;
+        LevelPanel(canvas, levels, "Restart", null, null);
+        game.DefeatScreen = Obj("Defeat", canvas, active: false);
 
         GiroscopioBALLS balls = Obj("GiroscopioBALLS").AddComponent<GiroscopioBALLS>();
         balls.printText = Label(canvas, "BallsText", "Touch to start");
         balls.plataforma = PrototypePlatform("PlataformaBALLS", -30);
-        Penguin("PinguBALLS", new Vector3(-30, 0.5f, 0), 50).gameObject.layer = IgnoreRaycastLayer;
+        UnderAndAround(balls.plataforma.position);
+        Pingu pinguBalls = Penguin("PinguBALLS", new Vector3(-30, 0.5f, 0), 50);
+        pinguBalls.gameObject.layer = IgnoreRaycastLayer;
+        pinguBalls.isPlayer = true;
 
         GiroscopioGOOD good = Obj("GiroscopioGOOD").AddComponent<GiroscopioGOOD>();
         good.printText = Label(canvas, "GoodText", "Touch to start");

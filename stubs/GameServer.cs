@@ -1,4 +1,5 @@
 // Stands in for the game's web server: a loopback HTTP server for ServerManager's text file and write script; every answer carries a Date header.
+// The text is kept in a file, so it outlives a start and is shared by the servers of phones started with the same file.
 using System;
 using System.IO;
 using System.Net;
@@ -9,17 +10,22 @@ using System.Threading;
 public class GameServer
 {
     TcpListener listener;
+    string file;
 
     /// <summary>"http://127.0.0.1:PORT/"</summary>
     public string BaseUrl { get; private set; }
     /// <summary>The text that MiTextoOnline.txt answers and WriteScript.php?txt= replaces.</summary>
-    public string StoredText { get; set; }
+    public string StoredText
+    {
+        get { return File.Exists(file) ? File.ReadAllText(file) : string.Empty; }
+        set { File.WriteAllText(file, value); }
+    }
 
-    /// <summary>Port 0 takes a free port.</summary>
-    public static GameServer Start(int port = 0)
+    /// <summary>The text kept in <paramref name="file"/>; port 0 takes a free port.</summary>
+    public static GameServer Start(string file, int port = 0)
     {
         GameServer server = new GameServer();
-        server.StoredText = string.Empty;
+        server.file = Path.GetFullPath(file);
         server.listener = new TcpListener(IPAddress.Loopback, port);
         server.listener.Start();
         server.BaseUrl = "http://127.0.0.1:" + ((IPEndPoint)server.listener.LocalEndpoint).Port + "/";
@@ -72,7 +78,7 @@ public class GameServer
         string body;
         if (request[0] == "GET" && target[0] == "/MiTextoOnline.txt")
         {
-            body = StoredText ?? string.Empty;
+            body = StoredText;
         }
         else if (request[0] == "GET" && target[0] == "/WriteScript.php")
         {

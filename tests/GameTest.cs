@@ -57,10 +57,11 @@ public abstract class GameTest : IDisposable
         try { Directory.Delete(Data, true); } catch (IOException) { }
     }
 
-    protected void Start(SystemLanguage language = SystemLanguage.English)
+    /// <summary>A start of the phone whose storage is <paramref name="data"/> (this test's own by default); all phones share one game server.</summary>
+    protected void Start(SystemLanguage language = SystemLanguage.English, string data = null)
     {
         Program.Server?.Stop();
-        Program.Start(Data, language);
+        Program.Start(data ?? Data, language, Path.Combine(Data, "game-server.txt"));
     }
 
     /// <summary>A returning player: the saved options as <paramref name="change"/> leaves them, then <paramref name="scene"/>.</summary>
@@ -88,10 +89,17 @@ public abstract class GameTest : IDisposable
     protected static string TextOf(string name) => Get<Text>(name).text;
     protected static bool Active(string name) => Find(name)?.activeInHierarchy == true;
 
-    /// <summary>The options as the device file holds them.</summary>
-    protected StaticData.OptionsJson Saved()
+    /// <summary>Whether the object is on the phone's screen.</summary>
+    protected static bool OnScreen(string name)
     {
-        string file = SaveLoadData.Decrypt(File.ReadAllLines(Path.Combine(Data, "a0j5l0o5"))[0]);
+        Vector3 point = Camera.main.WorldToScreenPoint(Find(name).transform.position);
+        return point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height;
+    }
+
+    /// <summary>The options as the device file holds them.</summary>
+    protected StaticData.OptionsJson Saved(string data = null)
+    {
+        string file = SaveLoadData.Decrypt(File.ReadAllLines(Path.Combine(data ?? Data, "a0j5l0o5"))[0]);
         var saved = new StaticData.OptionsJson();
         JsonUtility.FromJsonOverwrite(file.Substring(file.IndexOf('$') + 1), saved);
         return saved;

@@ -59,27 +59,34 @@ public class JobTests : GameTest
     [Fact]
     public void J04_FriendRewardsGoThroughTheGameServer()
     {
+        // Phone A registers its nick and plays level 1.
         Start();
         Run("frames 40", "send Scripts SaveNick ana", "frames 2", "send Scripts SaveNick ana", "frames 2", "send Scripts SaveNick ana");
         Assert.Equal("ana", Saved().myNick);
+        Run("click PlayButton", "click FirstPlayContinue", "frames 10", "click StartButton", Win, "frames 200");
 
-        // ana's friend, past level 10 on the map, credits her.
-        Options.myNick = "bob";
-        Options.nickOfMyFriend = "ana";
+        // Phone B, from the same folder, takes it as its friend's nick; past level 10 its map credits A.
+        string phoneB = Path.Combine(Data, "phone-b");
+        Restart();
+        Start(data: phoneB);
+        Run("frames 40", "click PlayButton", "type FriendNick ana", "frames 3");
+        Assert.True(Active("GreenTick"));
         Options.levelsTimes = Enumerable.Repeat(5, 10).ToList();
-        Options.rateUsShown = true;
-        Run("load Map", "frames 10");
+        StaticData.SaveOptionsJson();
+        Restart();
+        Start(data: phoneB);
+        Run("frames 40", "click PlayButton", "frames 20");
         Assert.Contains("\"pendingNicksToReceiveReward\":[\"ana\"]", SaveLoadData.Decrypt(Program.Server.StoredText));
-        Assert.Equal("", Options.nickOfMyFriend);
+        Assert.Equal("", Saved(phoneB).nickOfMyFriend);
 
-        // ana finds the reward at start and takes it.
-        Options.myNick = "ana";
-        Options.numBlueHearts = 1;
-        Run("load MainMenu", "frames 40", "click PlayButton");
+        // A's next start finds the reward and takes it.
+        Restart();
+        Start();
+        Run("frames 40", "click PlayButton");
         Assert.True(Active("RewardScreen"));
         Run("click AcceptReward", "frames 10");
         Assert.Equal("Map", Scene);
-        Assert.Equal(9, Saved().numBlueHearts);
+        Assert.Equal(8, Saved().numBlueHearts);
         Assert.Contains("RecompensadoPorAmigo", FirebaseAnalytics.LoggedEvents);
 
         Run("send Canvas CleanServer", "frames 2");
@@ -90,6 +97,7 @@ public class JobTests : GameTest
     public void J05_TheMapShowsNumberedLevelsStarsAndPathsThatMoveWhenCrossed()
     {
         Returning(3, "Map", o => { o.levelsTimes = new() { 2, 30, 9 }; o.lastLevelPlayedNum = 1; });
+        Assert.All(new[] { "Nivel2", "Nivel11", "Nivel15" }, level => Assert.True(OnScreen(level)));
         Assert.Equal("7", Find("Nivel7").GetComponentInChildren<Text>().text);
         Assert.Equal(new[] { "Estrella3" }, Stars("Nivel1"));
         Assert.Empty(Stars("Nivel2"));
@@ -114,17 +122,18 @@ public class JobTests : GameTest
         Run("tap Nivel23", "frames 60");
         Assert.Equal(Find("Nivel23").transform.position.x, Find("PinguMapa").transform.position.x);
         Assert.True(Active("PanelNivel"));
-        Run("click ClosePanel", "tap Nivel12", "frames 10");
+        Run("click ClosePanel", "tap Nivel30", "frames 60");
+        Assert.Equal(Find("Nivel23").transform.position.z, Find("PinguMapa").transform.position.z);
+
+        // Level 12, two rows up, comes on the screen once the map is scrolled.
+        float z = Find("MainCamera").transform.position.z;
+        Run("swipe -300", "frames 200");
+        Assert.True(Find("MainCamera").transform.position.z > z);
+        Run("tap Nivel12", "frames 10");
         Assert.NotEqual(PinguMapa.DivingState.Nothing, Get<PinguMapa>("PinguMapa").GetDivingState());
         Run("tap Nivel12");
         Assert.Equal(Find("Nivel12").transform.position.z, Find("PinguMapa").transform.position.z);
         Assert.Equal("Level 12", TextOf("NivelText"));
-        Run("click ClosePanel", "tap Nivel30", "frames 60");
-        Assert.Equal(Find("Nivel12").transform.position.z, Find("PinguMapa").transform.position.z);
-
-        float z = Find("MainCamera").transform.position.z;
-        Run("swipe 300");
-        Assert.True(Find("MainCamera").transform.position.z < z);
     }
 
     [Fact]
@@ -186,6 +195,7 @@ public class JobTests : GameTest
         Returning(10, "Map");
         Run("click SpecialLevelsButton", "frames 400");
         Assert.InRange(Find("MainCamera").transform.position.x, 30, 50);
+        Assert.True(OnScreen("Especial1") && OnScreen("Especial5"));
         Assert.Equal(new Color(0.5f, 0.1f, 0.6f).g, Get<MeshRenderer>("Water").material.GetColor("_horizonColor").g, 1);
         Assert.Equal("Normal levels", TextOf("SpecialLevelsText"));
         Run("click ClosePanel", "click SpecialLevelsButton", "frames 400");
@@ -277,7 +287,7 @@ public class JobTests : GameTest
         Assert.True(Active("PinguProta") && Active("Aura"));
         Run("click TutorialNext", "click TutorialNext", "click TutorialNext", "click TutorialStart");
         Assert.Contains(1, Saved().tutorialsShown);
-        Assert.True(Active("StartButton"));
+        Assert.True(Active("StartButton") && Active("TutorialButtonSmall") && !Active("TutorialButtonBig"));
 
         Run("click StartButton", Win, "frames 200", "click BackToMap", "frames 10");
         Assert.Equal(AutoLocalizingText.GetString("Tutorial2.Page1"), TextOf("TutorialText"));
@@ -286,6 +296,12 @@ public class JobTests : GameTest
         Run("click TutorialButton(Clone)#2");
         Assert.Equal(AutoLocalizingText.GetString("Tutorial1.Page1"), TextOf("TutorialText"));
         Assert.False(Active("TutorialsMenu"));
+
+        // Level 4 holds tutorial 4; level 2 none.
+        Run("load L4", "frames 2", "click TutorialButtonBig", "click TutorialNext");
+        Assert.True(Active("PinguRojo"));
+        Run("load L2", "frames 2");
+        Assert.False(Active("TutorialButtonBig") || Active("TutorialButtonSmall"));
     }
 
     [Fact]
@@ -370,6 +386,10 @@ public class JobTests : GameTest
         Assert.NotEqual(Quaternion.identity.w, Find("PlataformaOLD").transform.rotation.w);
         Assert.Equal(-100, Physics.gravity.y);
         Assert.Equal(1, Find("PinguBALLS").transform.position.y, 2);
+        // Off its platform, the penguin falls into the water: the player's defeat, with no error.
+        Run("frames 1100");
+        Assert.True(Active("Defeat") && Find("PinguBALLS").transform.position.y < Find("Water").transform.position.y);
+        Assert.DoesNotContain("Error", Output.ToString());
 
         Returning(1, "L2");
         float z = Find("BallGOOD").transform.position.z;

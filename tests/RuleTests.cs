@@ -244,7 +244,10 @@ public class RuleTests : GameTest
             Run("tap Nivel" + level, "click ClosePanel", "tap Nivel24", "tap Nivel24", "click ClosePanel");
             return dives;
         }
-        Assert.Equal(new[] { false, false, false, true, true }, new[] { 22, 19, 29, 14, 31 }.Select(Dives));
+        Assert.Equal(new[] { false, false, false }, new[] { 22, 19, 29 }.Select(Dives));
+        // Two rows up, on the screen once the map is scrolled to its top.
+        Run("swipe -5000", "frames 200", "tap Nivel14", "frames 5");
+        Assert.NotEqual(PinguMapa.DivingState.Nothing, pingu.GetDivingState());
 
         Run("tap Nivel3", "tap Nivel3", "click ClosePanel", "click SpecialLevelsButton", "frames 5");
         Assert.NotEqual(PinguMapa.DivingState.Nothing, pingu.GetDivingState());
@@ -260,14 +263,14 @@ public class RuleTests : GameTest
             Run(swipe, "frames 200");
             return camera.position.z;
         }
-        Assert.Equal(new[] { -18f, -222f, -222f, -18f }, new[] { "swipe -300", "swipe 5000", "swipe 300", "swipe -5000" }.Select(After));
+        Assert.Equal(new[] { -10f, -214f, -214f, -10f }, new[] { "swipe -300", "swipe 5000", "swipe 300", "swipe -5000" }.Select(After));
 
         Run("tap Nivel1");
-        Assert.Equal(-18, After("swipe 300"));
+        Assert.Equal(-10, After("swipe 300"));
         Run("click ClosePanel", "click OptionsButton");
-        Assert.Equal(-18, After("swipe 300"));
+        Assert.Equal(-10, After("swipe 300"));
         Run("click OptionsBack");
-        Assert.True(After("swipe 300") < -18);
+        Assert.True(After("swipe 300") < -10);
     }
 
     [Fact]
