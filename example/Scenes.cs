@@ -147,7 +147,7 @@ public static class Scenes
 
     static void Map(string scene)
     {
-        // Three rows on the screen at the start: the first row's top edge to the third row's bottom one.
+        // The first three rows on the screen at the start, as TouchOnMap counts them.
         GameObject camera = MainCamera(new Vector3(0, 25, -10), new Vector3(90, 0, 0), "MapMusic");
         camera.GetComponent<Camera>().orthographicSize = 18;
         Rigidbody cameraBody = camera.AddComponent<Rigidbody>();
