@@ -140,15 +140,22 @@ public static class Device
     {
         GameObject go = Find(name);
         if (go == null) { Console.WriteLine("no active object named " + name); return; }
-        Vector2 point = Camera.main.WorldToScreenPoint(go.transform.position);
-        if (point.x < 0 || point.x > Screen.width || point.y < 0 || point.y > Screen.height)
+        if (!OnScreen(go))
         {
             Console.WriteLine(name + " is off the screen");
             return;
         }
+        Vector2 point = Camera.main.WorldToScreenPoint(go.transform.position);
         Touch(TouchPhase.Began, point, new Vector2());
         Touch(TouchPhase.Ended, point, new Vector2());
         Input.touches = new Touch[0];
+    }
+
+    /// <summary>Whether the object is on the phone's screen, where a finger can touch it.</summary>
+    public static bool OnScreen(GameObject go)
+    {
+        Vector3 point = Camera.main.WorldToScreenPoint(go.transform.position);
+        return point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height;
     }
 
     static void Swipe(float dy)

@@ -21,12 +21,12 @@ public class GameServer
         set { File.WriteAllText(file, value); }
     }
 
-    /// <summary>The text kept in <paramref name="file"/>; port 0 takes a free port.</summary>
-    public static GameServer Start(string file, int port = 0)
+    /// <summary>The text kept in <paramref name="file"/>, on a free port.</summary>
+    public static GameServer Start(string file)
     {
         GameServer server = new GameServer();
         server.file = Path.GetFullPath(file);
-        server.listener = new TcpListener(IPAddress.Loopback, port);
+        server.listener = new TcpListener(IPAddress.Loopback, 0);
         server.listener.Start();
         server.BaseUrl = "http://127.0.0.1:" + ((IPEndPoint)server.listener.LocalEndpoint).Port + "/";
         Thread thread = new Thread(server.AcceptLoop);

@@ -89,12 +89,7 @@ public abstract class GameTest : IDisposable
     protected static string TextOf(string name) => Get<Text>(name).text;
     protected static bool Active(string name) => Find(name)?.activeInHierarchy == true;
 
-    /// <summary>Whether the object is on the phone's screen.</summary>
-    protected static bool OnScreen(string name)
-    {
-        Vector3 point = Camera.main.WorldToScreenPoint(Find(name).transform.position);
-        return point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height;
-    }
+    protected static bool OnScreen(string name) => Device.OnScreen(Find(name));
 
     /// <summary>The options as the device file holds them.</summary>
     protected StaticData.OptionsJson Saved(string data = null)
