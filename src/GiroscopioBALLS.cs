@@ -92,7 +92,7 @@ public class GiroscopioBALLS : MonoBehaviour {
                 Physics.Raycast(onPlatformTransforms[i].position, -Vector3.up, out hit);
                 // Objects are kept on the platform surface; when the ray misses the platform, the
                 // object starts falling and its raised position is put back.
-                if (hit.collider.tag.Equals("PlatformRaycast"))
+                if (hit.collider != null && hit.collider.tag.Equals("PlatformRaycast"))
                 {
                     onPlatformTransforms[i].position = new Vector3(onPlatformTransforms[i].position.x, onPlatformTransforms[i].position.y - hit.distance + onPlatformTransforms[i].localScale.y / 2, onPlatformTransforms[i].position.z);
                 }

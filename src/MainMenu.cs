@@ -147,6 +147,7 @@ public class MainMenu : MonoBehaviour
                             SceneManager.UnloadSceneAsync("Cargando...");
                             ServerErrorWarning.PopItUp();
                             Invoke("LoadMapOfLevels", 0.1f);
+                            state = State.Nothing;
                         }   
                     }
                     break;

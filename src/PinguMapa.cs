@@ -294,7 +294,8 @@ public class PinguMapa : MonoBehaviour {
             if (myWaterSplash.emit)
             {
                 myWaterSplash.emit = false;
-                myWaterSplash.GetComponent<Transform>().localPosition -= transform.up;
+                if (divingState == DivingState.GoingOutWater)
+                    myWaterSplash.GetComponent<Transform>().localPosition -= transform.up;
             }
 
             myTransform.position = new Vector3(level.transform.position.x, yPos, level.transform.position.z);

@@ -28,7 +28,7 @@ public static class SaveLoadData{
 		string[] allData = loadedData.Split(new char[] { '#' }, StringSplitOptions.RemoveEmptyEntries);
 
 		foreach (string data in allData) {
-			string[] nameAndVal = data.Split(new char[] { '$' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] nameAndVal = data.Split(new char[] { '$' });
 			if(nameAndVal[0] == DataName){
 				return nameAndVal[1];
 			}
@@ -76,6 +76,7 @@ public static class SaveLoadData{
 
 	//Cleaning all data
 	public static void CleanAllData(){
+		loadedString = string.Empty;
 		writeStringToFile (string.Empty, filename);
 	}
 	#endregion

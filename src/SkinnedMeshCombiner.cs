@@ -82,7 +82,8 @@ public class SkinnedMeshCombiner : MonoBehaviour
 
         for (int i = 0; i < bones.Count; i++)
         {
-            bindPoses.Add(bones[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+            // The merged vertices are in world space (each part's localToWorldMatrix above).
+            bindPoses.Add(bones[i].worldToLocalMatrix);
         }
 
 

@@ -371,6 +371,9 @@ public class JobTests : GameTest
         Assert.Equal(3, combined.bones.Length);
         Assert.Equal(new[] { 0, 0, 0, 1, 1, 1, 2, 2, 2 }, combined.sharedMesh.boneWeights.Select(w => w.boneIndex0));
         Assert.True(combined.sharedMesh.uv.Skip(3).Take(3).All(uv => uv.x >= 1 / 3f - 1e-5 && uv.x <= 2 / 3f + 1e-5));
+        // Skinned by its bones, the combined mesh stands where the parts stood, away from the origin.
+        Vector3 skinned = combined.bones[1].localToWorldMatrix.MultiplyPoint(combined.sharedMesh.bindposes[1].MultiplyPoint(combined.sharedMesh.vertices[4]));
+        Assert.True(Vector3.Distance(combined.transform.TransformPoint(new Vector3(0.2f, 0, 0)), skinned) < 1e-4);
         Assert.Null(Find("Cuerpo"));
     }
 

@@ -44,6 +44,8 @@ public class RuleTests : GameTest
         Start();
         Assert.Equal("two", SaveLoadData.LoadSingleData("Name"));
         Assert.Equal("kept", SaveLoadData.LoadSingleData("Other"));
+        SaveLoadData.CleanAllData();
+        Assert.Null(SaveLoadData.LoadSingleData("Name"));
     }
 
     [Fact]
