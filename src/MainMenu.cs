@@ -20,7 +20,6 @@ public class MainMenu : MonoBehaviour
 
     private MySceneManager sceneManager;
     private ServerManager serverManager;
-    private ServerManager databaseManager;
 
     public GameObject FirstPlayScreen;
     public GameObject RewardScreen;
@@ -50,7 +49,6 @@ public class MainMenu : MonoBehaviour
         //Get needed references
         sceneManager = GetComponent<MySceneManager>();
         serverManager = GetComponent<ServerManager>();
-        databaseManager = GetComponent<ServerManager>();
 
 
         if (OnlineDataRecovered)
@@ -113,7 +111,7 @@ public class MainMenu : MonoBehaviour
                 break;
             case State.CheckingRewards:
                 {
-                    ServerManager.Response result = databaseManager.CheckRewardsByFriends();
+                    ServerManager.Response result = serverManager.CheckRewardsByFriends();
 
                     if (result == ServerManager.Response.True)
                     {
@@ -131,7 +129,7 @@ public class MainMenu : MonoBehaviour
                 }
             case State.ObtainingReward:
                 {
-                    ServerManager.Response result = databaseManager.ObtainRewardByFriend();
+                    ServerManager.Response result = serverManager.ObtainRewardByFriend();
 
                     if (result == ServerManager.Response.True)
                     {
@@ -154,7 +152,7 @@ public class MainMenu : MonoBehaviour
                 }
             case State.CheckingFriendNick:
                 {
-                    ServerManager.Response result = databaseManager.CheckNickAvailability(friendNickInputField.text);
+                    ServerManager.Response result = serverManager.CheckNickAvailability(friendNickInputField.text);
 
                     // False from the availability check means the nick is taken, which means the
                     // friend exists.
