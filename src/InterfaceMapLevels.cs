@@ -95,7 +95,7 @@ public class InterfaceMapLevels : MonoBehaviour
                 {
                     // Going from a full four red hearts to three schedules the restore
                     // notification, once per drain from full.
-                    if (StaticData.OptionsData.numRedHearts == 4)
+                    if (StaticData.OptionsData.numRedHearts == StaticData.maxNumRedHearts)
                     {
                         RedShop.ScheduleNotificationHeartsRestored();
                     }
@@ -113,7 +113,7 @@ public class InterfaceMapLevels : MonoBehaviour
         }
         else // special level
         {
-            StaticData.OptionsData.numBlueHearts -= 1; ;
+            StaticData.OptionsData.numBlueHearts -= 1;
             GetComponent<InterfaceMapValues>().UpdateBlueHearts();
         }
 
@@ -151,11 +151,11 @@ public class InterfaceMapLevels : MonoBehaviour
             if (!StaticData.OptionsData.goldenHeart) // normal gem
             {
                 // While tutorial 2 is not yet shown, restarting a normal level costs nothing.
-                if (StaticData.IsThisTutorialShown(2)) // tutorial 1st normal level consumes only red hearts
+                if (StaticData.IsThisTutorialShown(mapTutorialNum)) // tutorial 1st normal level consumes only red hearts
                 {
                     if (StaticData.OptionsData.numRedHearts > 0) // red hearts
                     {
-                        if (StaticData.OptionsData.numRedHearts == 4)
+                        if (StaticData.OptionsData.numRedHearts == StaticData.maxNumRedHearts)
                         {
                             RedShop.ScheduleNotificationHeartsRestored();
                         }
@@ -275,7 +275,7 @@ public class InterfaceMapLevels : MonoBehaviour
             {
                 WithGoldenHeartsButtons.SetActive(true);
             }
-            else if (!StaticData.IsThisTutorialShown(2)) // tutorial first normal level consumes only red hearts
+            else if (!StaticData.IsThisTutorialShown(mapTutorialNum)) // tutorial first normal level consumes only red hearts
             {
                 WithGoldenHeartsButtons.SetActive(true);
             }

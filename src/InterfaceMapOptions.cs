@@ -128,7 +128,7 @@ public class InterfaceMapOptions : MonoBehaviour
             {
                 RedShop.CancelNotificationHeartsRestored();
             }
-            else if (StaticData.OptionsData.numRedHearts < 4)
+            else if (StaticData.OptionsData.numRedHearts < StaticData.maxNumRedHearts)
             {
                 RedShop.ScheduleNotificationHeartsRestored();
             }

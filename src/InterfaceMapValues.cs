@@ -124,7 +124,7 @@ public class InterfaceMapValues : MonoBehaviour
         // passes on the year test.
         if ((dateRedHeartsLastRecharged.DayOfYear < currentDate.DayOfYear && dateRedHeartsLastRecharged.Year == currentDate.Year) || dateRedHeartsLastRecharged.Year < currentDate.Year)
         {
-            StaticData.OptionsData.numRedHearts = 4;
+            StaticData.OptionsData.numRedHearts = StaticData.maxNumRedHearts;
             StaticData.OptionsData.lastDateRedHeartsRecharged = currentDate;
             StaticData.SaveOptionsJson();
             UpdateRedHearts();
