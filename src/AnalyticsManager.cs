@@ -66,7 +66,7 @@ public class AnalyticsManager : MonoBehaviour
     {
         FirebaseAnalytics.LogEvent("Niveles",
             new Parameter("Nivel", (StaticData.OptionsData.lastLevelPlayedWasSpecial ? "Especial " : "Normal ") + (StaticData.OptionsData.lastLevelPlayedNum) + (victory ? " Victoria" : " Derrota")),
-            new Parameter("Tiempo", (long)time),
+            new Parameter("Tiempo", time),
             new Parameter("DiasJugando", StaticData.GetNumDaysPlaying()));
     }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 using AndroidAudioBypass;
 
 public class PinguBomba : MonoBehaviour
@@ -16,7 +17,7 @@ public class PinguBomba : MonoBehaviour
 	private System.Collections.ArrayList cubesInContact;
 	public AudioSource myBoom;
 	bool isAndroid;
-	AndroidAudioBypass.BypassAudioSource myBuumAndroid;
+	BypassAudioSource myBuumAndroid;
 
 	void Start()
 	{
@@ -37,7 +38,7 @@ public class PinguBomba : MonoBehaviour
 		isAndroid = Application.platform == RuntimePlatform.Android;
 		if(isAndroid)
 		{
-			myBuumAndroid = GetComponent<AndroidAudioBypass.BypassAudioSource>();
+			myBuumAndroid = GetComponent<BypassAudioSource>();
 		}
 
 		if( transform.parent != null)
@@ -132,7 +133,7 @@ public class PinguBomba : MonoBehaviour
 		{
 			if(other.GetComponent<Pingu>() != null || other.GetComponentInParent<Cubito>() != null)//Si se trata de un empujable
 			{
-				if(!System.Linq.Enumerable.Contains(pushed, other.gameObject))
+				if(!pushed.Contains(other.gameObject))
 				{
 					PushWithExplosionTo(other.gameObject);
 				}
@@ -170,7 +171,7 @@ public class PinguBomba : MonoBehaviour
 		
 
 		//Guardar que lo he pusheado
-		pushed[indexPushed] = victim.gameObject;
+		pushed[indexPushed] = victim;
 		indexPushed++;
 	}
 

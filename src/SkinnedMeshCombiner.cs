@@ -60,7 +60,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
 
             if (smr.material.mainTexture != null)
             {
-                textures.Add(smr.GetComponent<Renderer>().material.mainTexture as Texture2D);
+                textures.Add(smr.material.mainTexture as Texture2D);
             }
 
 
