@@ -142,13 +142,13 @@ public class Giroscopio : MonoBehaviour
 					// it, then restored; the order matters because platform.up and forward are
 					// read in between.
 					platform.eulerAngles = initialPlatformRot;
-					Vector3 pointTorotateAround = platform.position + platform.up * platform.lossyScale.y;
-					Old_angle = Vector3.Angle(onPlatformTransforms[i].position - pointTorotateAround, platform.forward);
+					Vector3 oldPointToRotateAround = platform.position + platform.up * platform.lossyScale.y;
+					Old_angle = Vector3.Angle(onPlatformTransforms[i].position - oldPointToRotateAround, platform.forward);
 
 					platform.eulerAngles = rot;
 
 					//Tambien calculamos en que dirección gira. Para girar en la otra al rotar en rotatearAlrededor
-					if (Vector3.Cross(onPlatformTransforms[i].position - pointTorotateAround, platform.forward).y < 0)
+					if (Vector3.Cross(onPlatformTransforms[i].position - oldPointToRotateAround, platform.forward).y < 0)
 					{
 						angleSign *= -1;
 					}

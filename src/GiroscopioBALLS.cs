@@ -33,13 +33,13 @@ public class GiroscopioBALLS : MonoBehaviour {
 
     private void Start()
     {
-        GameObject[] arr3 = GameObject.FindGameObjectsWithTag("OnPlatform");
-        onPlatformTransforms = new Transform[arr3.Length];
-        onPlatformScripts = new Pingu[arr3.Length];
+        GameObject[] onPlatformObjs = GameObject.FindGameObjectsWithTag("OnPlatform");
+        onPlatformTransforms = new Transform[onPlatformObjs.Length];
+        onPlatformScripts = new Pingu[onPlatformObjs.Length];
         for (int i = 0; i < onPlatformTransforms.Length; i++)
         {
-            onPlatformTransforms[i] = arr3[i].GetComponent<Transform>();
-            onPlatformScripts[i] = arr3[i].GetComponent<Pingu>();
+            onPlatformTransforms[i] = onPlatformObjs[i].GetComponent<Transform>();
+            onPlatformScripts[i] = onPlatformObjs[i].GetComponent<Pingu>();
         }
     }
 

@@ -7,7 +7,7 @@ public class GiroscopioOLD : MonoBehaviour
     public Transform plataforma;
     bool comenzar;
     Quaternion rotacionInicial;
-    public Quaternion averrrrr;
+    public Quaternion rotacionPlataforma;
     int lentitudPlataforma = 3;
     int impulsoGravedad = 10;
 
@@ -48,7 +48,7 @@ public class GiroscopioOLD : MonoBehaviour
         float resp_w = resp.w * lentitudPlataforma;
 
         plataforma.rotation = new Quaternion(resp_x, resp_y, resp_z, resp_w);
-        averrrrr = plataforma.rotation;
+        rotacionPlataforma = plataforma.rotation;
 
         float grav_x = -resp_z;
         float grav_y = -impulsoGravedad*10;

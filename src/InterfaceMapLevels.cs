@@ -194,10 +194,10 @@ public class InterfaceMapLevels : MonoBehaviour
         selectedNivel = level;
         // Example: special level 3 reads as the localized special-level word followed by " 3".
         NivelText.text = (level.SpecialLevel ? wordSpecialLevel : wordLevel) + " " + level.GetLevelNum();
-        int recoredTime = level.GetRecordTime();
-        CheckStar(Star1, level.GetStar1TimeGoal(), recoredTime);
-        CheckStar(Star2, level.GetStar2TimeGoal(), recoredTime);
-        CheckStar(Star3, level.GetStar3TimeGoal(), recoredTime);
+        int recordTime = level.GetRecordTime();
+        CheckStar(Star1, level.GetStar1TimeGoal(), recordTime);
+        CheckStar(Star2, level.GetStar2TimeGoal(), recordTime);
+        CheckStar(Star3, level.GetStar3TimeGoal(), recordTime);
         UpdateButtonsDependingOnHearts();
         PanelSelectNivel.SetActive(true);
         if (StaticData.OptionsData.numUnlockedLevels == 2 && !StaticData.IsThisTutorialShown(redHeartsTutorialNum))
@@ -217,13 +217,13 @@ public class InterfaceMapLevels : MonoBehaviour
     public int ShowLevelInfoInGame()
     {
         NivelText.text = (StaticData.OptionsData.lastLevelPlayedWasSpecial ? wordSpecialLevel : wordLevel) + " " + StaticData.OptionsData.lastLevelPlayedNum;
-        int recoredTime = StaticData.GetCurrentLevelRecord();
+        int recordTime = StaticData.GetCurrentLevelRecord();
         int stars = 0;
-        if (CheckStar(Star1, selectedNivelStar1TimeGoal, recoredTime))
+        if (CheckStar(Star1, selectedNivelStar1TimeGoal, recordTime))
             stars++;
-        if (CheckStar(Star2, selectedNivelStar2TimeGoal, recoredTime))
+        if (CheckStar(Star2, selectedNivelStar2TimeGoal, recordTime))
             stars++;
-        if (CheckStar(Star3, selectedNivelStar3TimeGoal, recoredTime))
+        if (CheckStar(Star3, selectedNivelStar3TimeGoal, recordTime))
             stars++;
 
         return stars;

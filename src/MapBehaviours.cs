@@ -252,13 +252,13 @@ public class MapBehaviours : MonoBehaviour
             // Row 3 of 5 gives 1 spacing.
             if (rowsOfLevels > 2)
             {
-                int param = rowsOfLevels - 2;
+                int rowSubtract = rowsOfLevels - 2;
                 if (rowsOfLevels == Nivel.GetTotalNumOfRows(false))
                 {
-                    param--;
+                    rowSubtract--;
                 }
                 int separation = GetComponent<TouchOnMap>().SeparationRows;
-                destinyZ -= (param * separation);
+                destinyZ -= (rowSubtract * separation);
             }
 
             camDestiny = new Vector3(destinyX, destinyY, destinyZ);

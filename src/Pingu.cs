@@ -96,8 +96,8 @@ public class Pingu : MonoBehaviour {
 					// Sign of the cross product's y tells whether to turn left or right toward the
 					// slope; its size shrinks as the heading lines up.
 					float sentidoEuler = Vector3.Cross(direccionActual, direccionInclinacion).y;
-					float UnityEuler = turnSpeed * sentidoEuler;
-					myTransform.eulerAngles = new Vector3(myTransform.eulerAngles.x, myTransform.eulerAngles.y + (UnityEuler), myTransform.eulerAngles.z);
+					float giroEuler = turnSpeed * sentidoEuler;
+					myTransform.eulerAngles = new Vector3(myTransform.eulerAngles.x, myTransform.eulerAngles.y + (giroEuler), myTransform.eulerAngles.z);
 
 					/* SOLUCION A LAS OSCILACIONES DE LOS ANGULOS MENORES
 					Revisa si el nuevo vector va en el mismo sentido que el anterior, por eso no es exacto, puede ocurrir que pase un poquito y se quede ahí oscilando.
@@ -112,7 +112,7 @@ public class Pingu : MonoBehaviour {
 					// is undone to stop it oscillating around a small angle.
 					if ((sentidoEuler > 0 && sentidoEuler2 < 0) || (sentidoEuler < 0 && sentidoEuler2 > 0))
 					{
-						myTransform.eulerAngles = new Vector3(myTransform.eulerAngles.x, myTransform.eulerAngles.y - (UnityEuler), myTransform.eulerAngles.z);   //como ha pasao el uno que se ponga encima del otro
+						myTransform.eulerAngles = new Vector3(myTransform.eulerAngles.x, myTransform.eulerAngles.y - (giroEuler), myTransform.eulerAngles.z);   //como ha pasao el uno que se ponga encima del otro
 					}
 				}
 			}

@@ -144,8 +144,8 @@ public class PinguBomba : MonoBehaviour
 	void PushWithExplosionTo(GameObject victim)
 	{
 		//Empujarlo lejos de mi
-		Vector3 victimTransform = victim.GetComponent<Transform>().position;
-		Vector3 pushDirection = victimTransform - myTransform.position;
+		Vector3 victimPosition = victim.GetComponent<Transform>().position;
+		Vector3 pushDirection = victimPosition - myTransform.position;
 
 		//Normalizarlo
 		pushDirection = Vector3.Normalize(new Vector3 (pushDirection.x, 0, pushDirection.z));

@@ -27,7 +27,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
 
         // Holds each part's vertex count, indexed by part, so merged vertices can be traced back
         // to their part's atlas rect.
-        int[] textureIndexes = new int[numSubMeshes];
+        int[] partVertexCounts = new int[numSubMeshes];
         int boneOffset = 0;
         for (int i = 0; i < skinnedMeshRenderer.Length; i++)
         {
@@ -67,7 +67,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
             CombineInstance ci = new CombineInstance();
 
             ci.mesh = smr.sharedMesh;
-            textureIndexes[i] = ci.mesh.vertexCount;
+            partVertexCounts[i] = ci.mesh.vertexCount;
             ci.transform = smr.transform.localToWorldMatrix;
 
             combineInstances.Add(ci);
@@ -107,9 +107,9 @@ public class SkinnedMeshCombiner : MonoBehaviour
         // into rect 0 and 300-499 into rect 1. Each lerp squeezes the 0..1 UVs into that rect.
         for (int j = 0; j < newUVs.Length; j++)
         {
-            if (j >= textureIndexes[y] + sum)
+            if (j >= partVertexCounts[y] + sum)
             {
-                sum += textureIndexes[y];
+                sum += partVertexCounts[y];
                 y++;
             }
 
