@@ -13,7 +13,7 @@ public class JobTests : GameTest
     const string Win = "tilt -20 0";
 
     [Fact]
-    public void J01_MainMenuPlaysTheIntroLoadsTheSingletonsAndGoesToLevel1OrTheMap()
+    public void MainMenuPlaysTheIntroLoadsTheSingletonsAndGoesToLevel1OrTheMap()
     {
         Start();
         Run("frames 40");
@@ -28,7 +28,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J02_PlayShowsTheFirstPlayScreenTheMapBehindTheLoadingScreenOrTheNoSensorPanel()
+    public void PlayShowsTheFirstPlayScreenTheMapBehindTheLoadingScreenOrTheNoSensorPanel()
     {
         Start();
         Run("frames 40", "click PlayButton");
@@ -45,7 +45,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J03_AKnownFriendNickGivesAGreenTickAndTwoBlueHearts()
+    public void AKnownFriendNickGivesAGreenTickAndTwoBlueHearts()
     {
         Start();
         Program.Server.StoredText = SaveLoadData.Encrypt("{\"nicksInUse\":[\"bob\"]}");
@@ -57,7 +57,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J04_FriendRewardsGoThroughTheGameServer()
+    public void FriendRewardsGoThroughTheGameServer()
     {
         // Phone A registers its nick and plays level 1.
         Start();
@@ -94,7 +94,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J05_TheMapShowsNumberedLevelsStarsAndPathsThatMoveWhenCrossed()
+    public void TheMapShowsNumberedLevelsStarsAndPathsThatMoveWhenCrossed()
     {
         Returning(3, "Map", o => { o.levelsTimes = new() { 2, 30, 9 }; o.lastLevelPlayedNum = 1; });
         Assert.All(new[] { "Nivel2", "Nivel11", "Nivel15" }, level => Assert.True(OnScreen(level)));
@@ -116,7 +116,7 @@ public class JobTests : GameTest
         Find(level).GetComponentsInChildren<Transform>().Select(t => t.name).Where(n => n.StartsWith("Estrella") && n != "Estrellas").ToArray();
 
     [Fact]
-    public void J06_TappingALevelWalksDivesOrJumpsAndSwipesScrollTheMap()
+    public void TappingALevelWalksDivesOrJumpsAndSwipesScrollTheMap()
     {
         Returning(24, "Map");
         Run("tap Nivel23", "frames 60");
@@ -137,7 +137,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J07_PlayFromTheLevelPanelSpendsTheRightHeartAndLoadsTheLevel()
+    public void PlayFromTheLevelPanelSpendsTheRightHeartAndLoadsTheLevel()
     {
         Returning(10, "Map", o => o.numBlueHearts = 1);
         Run("tap Nivel11", "frames 60");
@@ -153,7 +153,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J08_HeartsAreShownAndRedHeartsRefillOnceADayFromTheOnlineDate()
+    public void HeartsAreShownAndRedHeartsRefillOnceADayFromTheOnlineDate()
     {
         Returning(2, "Map", o => { o.numRedHearts = 1; o.numBlueHearts = 5; o.lastDateRedHeartsRecharged = DateTime.Now.AddDays(-1); });
         Assert.Equal("CorazonVacio", Get<Image>("RedHeart2").sprite.name);
@@ -169,7 +169,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J09_EveryOptionTogglesAndIsSavedOnBack()
+    public void EveryOptionTogglesAndIsSavedOnBack()
     {
         Returning(2, "Map", o => o.numRedHearts = 3);
         Run("click OptionsButton", "click MuteAll", "click IntroMusic", "click MapMusic", "click MapEffects", "click LevelsMusic",
@@ -190,7 +190,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J10_TheSpecialLevelsZoneSwitchesCameraAndColoursOrSaysToWait()
+    public void TheSpecialLevelsZoneSwitchesCameraAndColoursOrSaysToWait()
     {
         Returning(10, "Map");
         Run("click SpecialLevelsButton", "frames 400");
@@ -208,7 +208,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J11_TheBackKeyAsksBeforeQuitting()
+    public void TheBackKeyAsksBeforeQuitting()
     {
         Returning(2, "Map");
         Run("key Escape");
@@ -220,7 +220,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J12_RateUsAfterLevel11OpensTheStoreAndRewardsARealVisit()
+    public void RateUsAfterLevel11OpensTheStoreAndRewardsARealVisit()
     {
         Returning(11, "Map", o => { o.rateUsShown = false; o.numBlueHearts = 0; });
         Assert.True(Active("RateUsPanel"));
@@ -233,7 +233,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J13_TiltingThePlatformWinsALevel()
+    public void TiltingThePlatformWinsALevel()
     {
         Start();
         Run("frames 40", "click PlayButton", "click FirstPlayContinue", "frames 10", "click StartButton", Win, "frames 200");
@@ -244,7 +244,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J14_TheBombPenguinInflatesPushesAndFreesTheBigCube()
+    public void TheBombPenguinInflatesPushesAndFreesTheBigCube()
     {
         Returning(1, "L2");
         Run("click StartButton", Win, "frames 90");
@@ -257,7 +257,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J15_TheInLevelMenuPausesCyclesMusicAndRestartsOrGoesBack()
+    public void TheInLevelMenuPausesCyclesMusicAndRestartsOrGoesBack()
     {
         Returning(3, "L3");
         Run("click MenuButton");
@@ -277,7 +277,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J16_TutorialsShowTheirPagesOnceAndReopenFromTheMap()
+    public void TutorialsShowTheirPagesOnceAndReopenFromTheMap()
     {
         Start();
         Run("frames 40", "click PlayButton", "click FirstPlayContinue", "frames 10", "click TutorialButtonBig");
@@ -305,7 +305,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J17_OptionsAndRecordsAreSavedInTheDeviceFileAndLoadedAtStart()
+    public void OptionsAndRecordsAreSavedInTheDeviceFileAndLoadedAtStart()
     {
         Returning(4, "Map", o => o.levelsTimes[2] = 7);
         Run("click OptionsButton", "click Shadows", "click OptionsBack");
@@ -316,7 +316,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J18_TextsFollowTheDeviceLanguageWithEnglishForWhatIsMissing()
+    public void TextsFollowTheDeviceLanguageWithEnglishForWhatIsMissing()
     {
         Start(SystemLanguage.Spanish);
         Run("frames 40", "click PlayButton", "click FirstPlayContinue", "frames 10", "click TutorialButtonBig");
@@ -325,7 +325,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J19_CloudSaveKeepsTheCopyWithMoreProgress()
+    public void CloudSaveKeepsTheCopyWithMoreProgress()
     {
         string cloud = Path.Combine(Data, "cloud", "OptionsJson");
         Directory.CreateDirectory(Path.GetDirectoryName(cloud));
@@ -344,7 +344,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J20_AnalyticsEventsCarryTheDaysPlaying()
+    public void AnalyticsEventsCarryTheDaysPlaying()
     {
         Returning(1, "Map");
         Run("frames 40", "tap Nivel2", "frames 60", "click PlayRed", "frames 10", "click StartButton", "tilt 0 -20", "frames 200");
@@ -352,7 +352,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J21_SpendingTheFirstRedHeartSchedulesTheHeartsRestoredNotification()
+    public void SpendingTheFirstRedHeartSchedulesTheHeartsRestoredNotification()
     {
         Returning(2, "Map");
         Run("tap Nivel2", "frames 60", "click PlayRed");
@@ -363,7 +363,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J22_ThePlayersModelIsCombinedIntoOneSkinnedMesh()
+    public void ThePlayersModelIsCombinedIntoOneSkinnedMesh()
     {
         Returning(1, "L2");
         SkinnedMeshRenderer combined = Get<SkinnedMeshRenderer>("Modelo");
@@ -378,7 +378,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J23_TheOlderTiltControllersTiltTheirPlatformsAndBallGoodFollowsTheGravity()
+    public void TheOlderTiltControllersTiltTheirPlatformsAndBallGoodFollowsTheGravity()
     {
         Start();
         Run("load Prototypes", "tap PlataformaGOOD", "tilt -20 0", "frames 10");

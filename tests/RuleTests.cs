@@ -11,7 +11,7 @@ using Xunit;
 public class RuleTests : GameTest
 {
     [Fact]
-    public void R01_RecordsUnlockOnAFirstWinAndOnlyALowerTimeReplacesThem()
+    public void RecordsUnlockOnAFirstWinAndOnlyALowerTimeReplacesThem()
     {
         Start();
         Options.lastLevelPlayedNum = 1;
@@ -30,7 +30,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R02_SavingANameAgainReplacesItsValueBesideTheOthers()
+    public void SavingANameAgainReplacesItsValueBesideTheOthers()
     {
         Start();
         SaveLoadData.SaveSingleData("Name", "one");
@@ -49,7 +49,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R03_TextsFallBackToEnglishForAnUnknownLanguageOrAMissingCellAndToTheKey()
+    public void TextsFallBackToEnglishForAnUnknownLanguageOrAMissingCellAndToTheKey()
     {
         Start(SystemLanguage.French);
         Assert.Equal("Play", TextOf("PlayText"));
@@ -64,7 +64,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R04_StarTiersMeetAtTheirGoalsAndASpecialLevelShowsEveryTenLevels()
+    public void StarTiersMeetAtTheirGoalsAndASpecialLevelShowsEveryTenLevels()
     {
         // Best times 2, 3, 3, 2, 3, 4: goals best+12, best+5, best.
         Returning(19, "Map", o => o.levelsTimes = new[] { 2, 4, 8, 8, 15, 17 }.Concat(Enumerable.Repeat(99, 13)).ToList());
@@ -78,7 +78,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R05_RedHeartsRefillOnALaterDayOrYearOnlyOnceTheOnlineDateWasGot()
+    public void RedHeartsRefillOnALaterDayOrYearOnlyOnceTheOnlineDateWasGot()
     {
         Returning(2, "Map");
         Run("frames 40");
@@ -114,7 +114,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R06_TheLevelPanelOffersTheHeartThePlayerCanSpend()
+    public void TheLevelPanelOffersTheHeartThePlayerCanSpend()
     {
         Returning(10, "Map");
         Assert.Equal("WithGoldenHeart", Panel("Nivel10", o => o.goldenHeart = true));
@@ -131,7 +131,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R07_ARestartInALevelFollowsTheHeartRules()
+    public void ARestartInALevelFollowsTheHeartRules()
     {
         Returning(3, "L3", o => { o.numRedHearts = 0; o.numBlueHearts = 1; });
         Run("click StartButton", "tilt 0 -20", "frames 200", "click RestartRed", "frames 10");
@@ -154,7 +154,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R08_TheServerUnreachableOrANickUnknownEachSayWhy()
+    public void TheServerUnreachableOrANickUnknownEachSayWhy()
     {
         Start();
         Program.Server.StoredText = SaveLoadData.Encrypt("{\"nicksInUse\":[\"bob\"]}");
@@ -195,7 +195,7 @@ public class RuleTests : GameTest
     static string Json(int levels, long day) => "{\"levelsTimes\":[" + string.Join(",", Enumerable.Repeat(4, levels)) + "],\"_firstDayPlaying\":" + day + "}";
 
     [Fact]
-    public void R09_TheCloudCopyIsKeptWhenItHasMoreDaysOrElseMoreLevels()
+    public void TheCloudCopyIsKeptWhenItHasMoreDaysOrElseMoreLevels()
     {
         Assert.Equal("4", Sync(3, 0, Json(1, Day)));
         Assert.Equal("4", Sync(3, Day, Json(1, TenDaysBefore)));
@@ -212,7 +212,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R10_ThePlatformTiltIsWrappedAndClampedAndTheAccelerometerWarnsWhenUpright()
+    public void ThePlatformTiltIsWrappedAndClampedAndTheAccelerometerWarnsWhenUpright()
     {
         Assert.Equal(new[] { -10f, 170f, 180f, 180f }, new[] { 350f, -190f, 540f, 180f }.Select(Giroscopio.eulerUntil180));
         Returning(3, "L3");
@@ -231,7 +231,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R11_ThePenguinWalksWithinOneRowAndDivesFurtherOrToTheOtherKind()
+    public void ThePenguinWalksWithinOneRowAndDivesFurtherOrToTheOtherKind()
     {
         Returning(30, "Map", o => o.lastLevelPlayedNum = 24);
         PinguMapa pingu = Get<PinguMapa>("PinguMapa");
@@ -256,7 +256,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R12_SwipesStopAtTheMapsEndsAndWaitWhileAPanelIsOpen()
+    public void SwipesStopAtTheMapsEndsAndWaitWhileAPanelIsOpen()
     {
         Returning(5, "Map", o => o.lastLevelPlayedNum = 1);
         Transform camera = Find("MainCamera").transform;
@@ -276,7 +276,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R13_AReturnFromTheStoreWithinSixSecondsGivesNoReward()
+    public void AReturnFromTheStoreWithinSixSecondsGivesNoReward()
     {
         Returning(11, "Map", o => { o.rateUsShown = false; o.numBlueHearts = 0; });
         Run("click RateUs", "pause", "resume", "pause", "resume");
@@ -289,7 +289,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void R14_ACrossedPathMovesByItsRowEndOrAwayFromThePenguin()
+    public void ACrossedPathMovesByItsRowEndOrAwayFromThePenguin()
     {
         Returning(12, "Map", o => o.lastLevelPlayedNum = 5);
         Transform Path(int level) => Find("Nivel" + level).transform.GetChild(3);
